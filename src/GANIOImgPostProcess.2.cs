@@ -130,9 +130,8 @@ namespace GANIO
                         // 判断连线长度（若小于阈值，则跳过不作为剪力墙）
                         int sw_len = _x2 - _x1;
                         if (sw_len < Setting.min_struct_len) {
-                            // A short run is skipped without resetting _x1, so the start stays
-                            // open and a later close measures from that same start, spanning the
-                            // gap.
+                            // A short run is dropped and its start closed, so it is no shear wall.
+                            _x1 = 0;
                             continue;
                         }
 
@@ -195,6 +194,7 @@ namespace GANIO
                         // 判断连线长度（若小于阈值，则跳过不作为剪力墙）
                         int sw_len = _y2 - _y1;
                         if (sw_len < Setting.min_struct_len) {
+                            _y1 = 0;
                             continue;
                         }
 

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using AcadStandIn;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Application = System.Windows.Forms.Application;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,6 +54,26 @@ namespace GANIO.Tests
         internal static List<string> Lines(Document doc, string layer) => Entities(doc).OfType<Line>()
             .Where(l => l.Layer == layer)
             .Select(l => $"{l.StartPoint.X:0.#},{l.StartPoint.Y:0.#} {l.EndPoint.X:0.#},{l.EndPoint.Y:0.#}").ToList();
+
+        /// <summary>Once a visible form with this title is open, acts on it from that form's message loop.</summary>
+        internal static void OnForm(string title, Action<Form> act)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
+                if (form == null) return;
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        internal static void Press(Form form, Func<Button, bool> which) =>
+            Descendants(form).OfType<Button>().First(which).PerformClick();
+
+        internal static IEnumerable<Control> Descendants(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         internal static string Temp() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
     }
