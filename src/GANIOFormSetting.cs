@@ -224,6 +224,8 @@ namespace GANIO
                     }
                     tran.Commit();
                 }
+                // Mono's data binding does not listen to PropertyChanged, so the boxes read the data again.
+                foreach (Control box in Controls) foreach (Binding binding in box.DataBindings) binding.ReadValue();
             }
         }
 
