@@ -62,7 +62,7 @@ namespace AcadStandIn
                             throw new FormatException("unknown record " + f[0]);
                     }
                 }
-                catch (Exception e) when (!(e is FormatException && e.Message.StartsWith("line ")))
+                catch (Exception e)
                 {
                     throw new FormatException("line " + number + ": " + text + " (" + e.Message + ")");
                 }
