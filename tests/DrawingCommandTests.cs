@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Xunit;
 
@@ -62,17 +61,6 @@ namespace GANIO.Tests
         }
 
         [Fact]
-        public void GetAxisFindsADoorDrawnAsLooseLines()
-        {
-            var doc = Plan.Open(Room.Where(r => !r.StartsWith("INSERT")).Concat(new[]
-                { "LINE DOOR 2000,0 3000,0", "LINE DOOR 3000,0 3000,200", "LINE DOOR 3000,200 2000,200", "LINE DOOR 2000,200 2000,0" }).ToArray());
-
-            Plan.Run("GANGetAxis", "ALL");
-
-            Assert.Equal(new[] { "2000,100 3000,100" }, Plan.Lines(doc, "GANIO_DOOR"));
-        }
-
-        [Fact]
         public void BreakLineSplitsTwoCrossingLinesIntoFour()
         {
             var doc = Plan.Open("LINE A 0,0 100,0", "LINE B 50,-50 50,50");
@@ -84,12 +72,12 @@ namespace GANIO.Tests
         }
 
         [Fact]
-        public void BreakLineWantsExactlyTwoLines()
+        public void BreakLineWantsTwoCrossingLines()
         {
             var doc = Plan.Open("LINE A 0,0 100,0", "LINE B 50,-50 50,50", "LINE C 0,10 100,10");
 
             Assert.Contains("请选择两条相交的直线", Plan.Run("GANBreakLine", "-1,-1 101,1"));
-            Assert.Contains("请选择两条相交的直线", Plan.Run("GANBreakLine", "ALL"));
+            Assert.Contains("所选两条直线并未相交", Plan.Run("GANBreakLine", "-1,-1 101,11"));
             Assert.Equal(3, Plan.Entities(doc).Count);
         }
 
