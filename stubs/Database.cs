@@ -47,7 +47,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Database()
         {
-            TransactionManager = new TransactionManager(this);
+            TransactionManager = new TransactionManager();
             LayerTableId = Register(new LayerTable());
             BlockTableId = Register(new BlockTable());
             Clayer = Layers.Add(new LayerTableRecord { Name = "0" });
@@ -75,9 +75,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class TransactionManager
     {
-        private readonly Database db;
         internal readonly List<Transaction> Open = new List<Transaction>();
-        internal TransactionManager(Database db) { this.db = db; }
 
         public Transaction StartTransaction()
         {

@@ -67,7 +67,7 @@ namespace Autodesk.AutoCAD.EditorInput
             IEnumerable<Entity> picked = Enumerable.Empty<Entity>();
             var corners = answer.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (answer.Equals("ALL", StringComparison.OrdinalIgnoreCase))
-                picked = ((BlockTableRecord)db.CurrentSpaceId.GetObject(OpenMode.ForRead)).Entities;
+                picked = db.ModelSpace.Entities;
             else if (corners.Length == 2)
                 picked = Inside(ParsePoint(corners[0]), ParsePoint(corners[1]));
             return new PromptSelectionResult(picked.Where(e => filter == null || filter.Keeps(e)).ToList());
@@ -84,7 +84,7 @@ namespace Autodesk.AutoCAD.EditorInput
             const double eps = 1e-9;
             double x1 = Math.Min(a.X, b.X) - eps, x2 = Math.Max(a.X, b.X) + eps;
             double y1 = Math.Min(a.Y, b.Y) - eps, y2 = Math.Max(a.Y, b.Y) + eps;
-            return ((BlockTableRecord)db.CurrentSpaceId.GetObject(OpenMode.ForRead)).Entities.Where(e =>
+            return db.ModelSpace.Entities.Where(e =>
                 e.Bounds is Extents3d box && box.MinPoint.X >= x1 && box.MaxPoint.X <= x2 && box.MinPoint.Y >= y1 && box.MaxPoint.Y <= y2).ToList();
         }
     }
