@@ -1094,9 +1094,8 @@ namespace GANIO
                     for (int i = 0; i < ids.Length; i++)
                     {
                         Entity ent = (Entity)ids[i].GetObject(OpenMode.ForRead);
-                        // The layer name compared here is spelled GANIO_SHAREWALL, not the
-                        // GANIO_SHEARWALL used elsewhere. Every entity is cast to Line.
-                        if (ent.Layer != "GANIO_SHAREWALL")
+                        // Every entity is cast to Line.
+                        if (ent.Layer != "GANIO_SHEARWALL")
                         {
                             lsLine.Add(( Autodesk.AutoCAD.DatabaseServices.Line)ent);
                         }
@@ -1125,12 +1124,10 @@ namespace GANIO
                     // denominator.
                     Autodesk.AutoCAD.Geometry.Point3d ptInt = GetIntersection1(orgLine1.StartPoint, orgLine1.EndPoint, orgLine2.StartPoint, orgLine2.EndPoint);
 
-                    bool b1 = GetPointIsInLine(ptInt, orgLine1.StartPoint, orgLine1.EndPoint, 0);
-                    bool b2 = GetPointIsInLine(ptInt, orgLine2.StartPoint, orgLine2.EndPoint, 0);
+                    bool b1 = GetPointIsInLine(ptInt, orgLine1.StartPoint, orgLine1.EndPoint, 1.0);
+                    bool b2 = GetPointIsInLine(ptInt, orgLine2.StartPoint, orgLine2.EndPoint, 1.0);
 
-                    // With range 0 the point has to lie exactly on the line, so floating-point
-                    // error can make both tests fail. The command proceeds when either test
-                    // passes.
+                    // The command proceeds when either test passes.
                     if (b1 == false && b2 == false)
                     {
                         ed.WriteMessage("\n 所选两条直线并未相交");

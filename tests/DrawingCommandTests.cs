@@ -63,22 +63,24 @@ namespace GANIO.Tests
         [Fact]
         public void BreakLineSplitsTwoCrossingLinesIntoFour()
         {
-            var doc = Plan.Open("LINE A 0,0 100,0", "LINE B 50,-50 50,50");
+            var doc = Plan.Open("LINE A 12.345,7.891 987.654,812.345", "LINE B 33.3,901.7 955.1,44.9");
 
             Plan.Run("GANBreakLine", "ALL");
 
-            Assert.Equal(new[] { "0,0 50,0", "50,0 100,0" }, Plan.Lines(doc, "A"));
-            Assert.Equal(new[] { "50,-50 50,0", "50,0 50,50" }, Plan.Lines(doc, "B"));
+            Assert.Equal(new[] { "12.3,7.9 532.9,437.3", "532.9,437.3 987.7,812.3" }, Plan.Lines(doc, "A"));
+            Assert.Equal(new[] { "33.3,901.7 532.9,437.3", "532.9,437.3 955.1,44.9" }, Plan.Lines(doc, "B"));
         }
 
         [Fact]
         public void BreakLineWantsTwoCrossingLines()
         {
-            var doc = Plan.Open("LINE A 0,0 100,0", "LINE B 50,-50 50,50", "LINE C 0,10 100,10");
+            var doc = Plan.Open("LINE A 0,0 100,0", "LINE C 0,10 100,10", "LINE GANIO_SHEARWALL 200,0 300,0",
+                "LINE GANIO_WALL 250,-50 250,50", "LINE GANIO_SHEARWALL 200,60 300,60");
 
-            Assert.Contains("请选择两条相交的直线", Plan.Run("GANBreakLine", "-1,-1 101,1"));
             Assert.Contains("所选两条直线并未相交", Plan.Run("GANBreakLine", "-1,-1 101,11"));
-            Assert.Equal(3, Plan.Entities(doc).Count);
+            Assert.Contains("请选择两条相交的直线", Plan.Run("GANBreakLine", "199,-51 301,51"));
+            Assert.Contains("未选择正确图层的直线", Plan.Run("GANBreakLine", "199,-1 301,61"));
+            Assert.Equal(5, Plan.Entities(doc).Count);
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace GANIO.Tests
             return file;
         }
 
-        // The names the commands build with "\\", each one file beside the .gdt file.
+        // The names the commands build with "\\", each one file in the folder above the .gdt file's.
         private static string Root(string gdt) => Path.GetDirectoryName(gdt) + "\\plan\\";
         private static string Post(string gdt) => Root(gdt) + "PostData_plan\\";
 
