@@ -1094,8 +1094,8 @@ namespace GANIO
                     for (int i = 0; i < ids.Length; i++)
                     {
                         Entity ent = (Entity)ids[i].GetObject(OpenMode.ForRead);
-                        // Every entity is cast to Line.
-                        if (ent.Layer != "GANIO_SHEARWALL")
+                        // Only lines off the shear-wall layer are broken.
+                        if (ent.Layer != "GANIO_SHEARWALL" && ent is Autodesk.AutoCAD.DatabaseServices.Line)
                         {
                             lsLine.Add(( Autodesk.AutoCAD.DatabaseServices.Line)ent);
                         }
@@ -1127,8 +1127,8 @@ namespace GANIO
                     bool b1 = GetPointIsInLine(ptInt, orgLine1.StartPoint, orgLine1.EndPoint, 1.0);
                     bool b2 = GetPointIsInLine(ptInt, orgLine2.StartPoint, orgLine2.EndPoint, 1.0);
 
-                    // The command proceeds when either test passes.
-                    if (b1 == false && b2 == false)
+                    // The crossing has to lie on both segments.
+                    if (b1 == false || b2 == false)
                     {
                         ed.WriteMessage("\n 所选两条直线并未相交");
                         return;
@@ -3029,11 +3029,11 @@ namespace GANIO
         // 判断点到直线的距离是否在range内
         private bool GetPointIsInLine(Point3d pf, Point3d p1, Point3d p2, double range)
         {
-            // rr is the projection parameter of pf onto p1–p2, and (lx, ly) is the foot of the
-            // perpendicular on the infinite line. p1 equal to p2 divides by zero.
+            // rr is the projection parameter of pf onto p1–p2, kept within the segment, and
+            // (lx, ly) is the nearest point of the segment. p1 equal to p2 divides by zero.
             double r = (p2.X - p1.X) * (pf.X - p1.X) + (p2.Y - p1.Y) * (pf.Y - p1.Y);
             double temp = (p2.X - p1.X) * (p2.X - p1.X) + (p2.Y - p1.Y) * (p2.Y - p1.Y);
-            double rr = r / temp;
+            double rr = Math.Max(0, Math.Min(1, r / temp));
 
             double lx = p1.X + (p2.X - p1.X) * rr;
             double ly = p1.Y + (p2.Y - p1.Y) * rr;

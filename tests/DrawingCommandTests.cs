@@ -63,7 +63,7 @@ namespace GANIO.Tests
         [Fact]
         public void BreakLineSplitsTwoCrossingLinesIntoFour()
         {
-            var doc = Plan.Open("LINE A 12.345,7.891 987.654,812.345", "LINE B 33.3,901.7 955.1,44.9");
+            var doc = Plan.Open("LINE A 12.345,7.891 987.654,812.345", "LINE B 33.3,901.7 955.1,44.9", "PLINE C 0,0 10,10 0,20");
 
             Plan.Run("GANBreakLine", "ALL");
 
@@ -75,12 +75,13 @@ namespace GANIO.Tests
         public void BreakLineWantsTwoCrossingLines()
         {
             var doc = Plan.Open("LINE A 0,0 100,0", "LINE C 0,10 100,10", "LINE GANIO_SHEARWALL 200,0 300,0",
-                "LINE GANIO_WALL 250,-50 250,50", "LINE GANIO_SHEARWALL 200,60 300,60");
+                "LINE GANIO_WALL 250,-50 250,50", "LINE GANIO_SHEARWALL 200,60 300,60", "LINE A 400,0 500,0", "LINE D 450,10 450,60");
 
             Assert.Contains("所选两条直线并未相交", Plan.Run("GANBreakLine", "-1,-1 101,11"));
+            Assert.Contains("所选两条直线并未相交", Plan.Run("GANBreakLine", "399,-1 501,61"));
             Assert.Contains("请选择两条相交的直线", Plan.Run("GANBreakLine", "199,-51 301,51"));
             Assert.Contains("未选择正确图层的直线", Plan.Run("GANBreakLine", "199,-1 301,61"));
-            Assert.Equal(5, Plan.Entities(doc).Count);
+            Assert.Equal(7, Plan.Entities(doc).Count);
         }
 
         [Fact]
