@@ -7,6 +7,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GANIO
 {
@@ -117,7 +118,7 @@ namespace GANIO
                             // Layers already found in the semicolon-joined list are not added
                             // again. This keeps repeated picks on the same layer from producing
                             // duplicate entries.
-                            if (LayerName1 != null && (!data2.WallEdgeLayerName.Contains(LayerName)))
+                            if (LayerName1 != null && (!data2.WallEdgeLayerName.Split(';').Contains(LayerName)))
                             {
                                 name = LayerName;
                             }
@@ -144,7 +145,7 @@ namespace GANIO
                         else if(num == 2)
                         {
                             string name = null;
-                            if (LayerName2 != null && (!data2.ShearWallEdgeLayerName.Contains(LayerName)))
+                            if (LayerName2 != null && (!data2.ShearWallEdgeLayerName.Split(';').Contains(LayerName)))
                             {
                                 name = LayerName;
                             }
@@ -164,7 +165,7 @@ namespace GANIO
                         else if(num == 3)
                         {
                             string name = null;
-                            if (LayerName3 != null && (!data2.BeamEdgeLayerName.Contains(LayerName)))
+                            if (LayerName3 != null && (!data2.BeamEdgeLayerName.Split(';').Contains(LayerName)))
                             {
                                 name = LayerName;
                             }
@@ -184,7 +185,7 @@ namespace GANIO
                         else if (num == 4)
                         {
                             string name = null;
-                            if (LayerName4 != null && (!data2.DoorLayerName.Contains(LayerName)))
+                            if (LayerName4 != null && (!data2.DoorLayerName.Split(';').Contains(LayerName)))
                             {
                                 name = LayerName;
                             }
@@ -204,7 +205,7 @@ namespace GANIO
                         else if(num == 5)
                         {
                             string name = null;
-                            if (LayerName5 != null && (!data2.WindowLayerName.Contains(LayerName)))
+                            if (LayerName5 != null && (!data2.WindowLayerName.Split(';').Contains(LayerName)))
                             {
                                 name = LayerName;
                             }

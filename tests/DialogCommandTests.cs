@@ -31,15 +31,16 @@ namespace GANIO.Tests
         [Fact]
         public void GetLayerReplacesTheDefaultNameAndAddsEachPickedLayerOnce()
         {
-            Plan.Open("LINE P 0,0 1,0", "LINE Q 0,1 1,1", "LINE P 0,2 1,2");
+            // AL lies within the default WALL, yet it is a layer of its own.
+            Plan.Open("LINE AL 0,0 1,0", "LINE P 0,1 1,1", "LINE Q 0,2 1,2", "LINE P 0,3 1,3");
             Plan.OnForm("自动识别设置", form =>
             {
                 Plan.Press(form, b => b.Name == "WALL");
-                Assert.Equal("P;Q", Box(form, "tbWallEdgeLayerName").Text);
+                Assert.Equal("AL;P;Q", Box(form, "tbWallEdgeLayerName").Text);
                 Plan.Press(form, b => b.Name == "WALL");
                 Plan.Press(form, b => b.Name == "DOOR");
-                Assert.Equal("P;Q", Box(form, "tbWallEdgeLayerName").Text);
-                Assert.Equal("P;Q", Box(form, "tbDoorLayerName").Text);
+                Assert.Equal("AL;P;Q", Box(form, "tbWallEdgeLayerName").Text);
+                Assert.Equal("AL;P;Q", Box(form, "tbDoorLayerName").Text);
                 Assert.Equal("BEAM", Box(form, "tbBeamEdgeLayerName").Text);
                 Plan.Press(form, b => b.Name == "btnOK");
             });
@@ -47,7 +48,7 @@ namespace GANIO.Tests
 
             Plan.OnForm("自动识别设置", form =>
             {
-                Assert.Equal("P;Q", Box(form, "tbWallEdgeLayerName").Text);
+                Assert.Equal("AL;P;Q", Box(form, "tbWallEdgeLayerName").Text);
                 Plan.Press(form, b => b.Name == "btnCancel");
             });
             Plan.Run("GANSetting");
