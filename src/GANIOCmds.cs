@@ -2310,8 +2310,7 @@ namespace GANIO
                                 bHasBlock = true;
                             }
 
-                            // This tests the outer block's layer, not the part's.
-                            if (!dicDoorWindowNames.ContainsKey(ent.Layer) && ent.Layer != "0")
+                            if (!dicDoorWindowNames.ContainsKey(newEnt.Layer) && newEnt.Layer != "0")
                             {
                                 // 部分图素不属于门窗图层
                                 bMain = false;
@@ -2422,10 +2421,10 @@ namespace GANIO
                         foreach (Entity ent1 in c)
                         {
                             // 宽度计算时过滤文字
-                            if (ent1 is DBText) continue;
+                            if (ent1 is DBText) { ent1.Dispose(); continue; }
                             // Text and parts on unrelated layers are left out so they do not widen
                             // the box.
-                            if(!dicDoorWindowNames.ContainsKey(ent1.Layer) && ent1.Layer != "0") continue;
+                            if(!dicDoorWindowNames.ContainsKey(ent1.Layer) && ent1.Layer != "0") { ent1.Dispose(); continue; }
 
                             extent.AddExtents(ent1.Bounds.Value);
                             ent1.Dispose();
@@ -2459,9 +2458,9 @@ namespace GANIO
                     double Short = extent.MaxPoint.Y - extent.MinPoint.Y;
                     Vector3d shortAxis;
                     if (Long >= Short)
-                        shortAxis = new Vector3d(extent.MaxPoint.X - extent.MinPoint.X, (extent.MaxPoint.Y + extent.MinPoint.Y) * 0.5, 0);
+                        shortAxis = new Vector3d(0, 1, 0);
                     else
-                        shortAxis = new Vector3d((extent.MaxPoint.X + extent.MinPoint.X) * 0.5, extent.MaxPoint.Y - extent.MinPoint.Y, 0);
+                        shortAxis = new Vector3d(1, 0, 0);
                     shortAxis = shortAxis.GetNormal();
                     Autodesk.AutoCAD.DatabaseServices.Polyline3d poly_3d = new Autodesk.AutoCAD.DatabaseServices.Polyline3d(Poly3dType.SimplePoly, pt3dCol1, true);
                     ArrayList interList = new ArrayList();

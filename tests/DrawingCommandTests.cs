@@ -61,6 +61,18 @@ namespace GANIO.Tests
         }
 
         [Fact]
+        public void GetAxisPutsAnOpeningOnTheAxisOfTheWallParallelToIt()
+        {
+            // The window stands out 100 above the wall, and a crosswall ends on its top edge.
+            var doc = Plan.Open("LINE WALL 200,0 2000,0", "LINE WALL 200,200 2000,200", "LINE WALL 2400,300 2400,2000", "LINE WALL 2600,300 2600,2000",
+                "LINE WINDOW 2000,0 3000,0", "LINE WINDOW 2000,300 3000,300", "LINE WINDOW 2000,0 2000,300", "LINE WINDOW 3000,0 3000,300");
+
+            Plan.Run("GANGetAxis", "ALL");
+
+            Assert.Equal(new[] { "2000,100 3000,100" }, Plan.Lines(doc, "GANIO_WINDOW"));
+        }
+
+        [Fact]
         public void BreakLineSplitsTwoCrossingLinesIntoFour()
         {
             var doc = Plan.Open("LINE A 12.345,7.891 987.654,812.345", "LINE B 33.3,901.7 955.1,44.9", "PLINE C 0,0 10,10 0,20");
