@@ -2879,6 +2879,7 @@ namespace GANIO
                     {
                         Entity ent = (Entity)ids[i].GetObject(OpenMode.ForRead);
                         Autodesk.AutoCAD.DatabaseServices.Line line = ent as Autodesk.AutoCAD.DatabaseServices.Line;
+                        if (line == null) continue;
                         Point3d p1 = line.StartPoint;
                         Point3d p2 = line.EndPoint;
                         list.Add(p1);
@@ -2892,7 +2893,7 @@ namespace GANIO
                     // Each selected line's end points are used as a window corner pair, and the
                     // entities fully inside it are collected.
                     PromptSelectionResult psroffs = ed.SelectWindow(list.ElementAt(i), list.ElementAt(i + 1));
-                    selInnerWall.AddRange(psroffs.Value.GetObjectIds());
+                    if (psroffs.Status == PromptStatus.OK) selInnerWall.AddRange(psroffs.Value.GetObjectIds());
                 }
             }
 
@@ -2943,6 +2944,7 @@ namespace GANIO
                     {
                         Entity ent = (Entity)ids[i].GetObject(OpenMode.ForRead);
                         Autodesk.AutoCAD.DatabaseServices.Line line = ent as Autodesk.AutoCAD.DatabaseServices.Line;
+                        if (line == null) continue;
                         Point3d p1 = line.StartPoint;
                         Point3d p2 = line.EndPoint;
                         list.Add(p1);
@@ -2954,7 +2956,7 @@ namespace GANIO
                 for (int i = 0; i < list.Count; i += 2)
                 {
                     PromptSelectionResult psroffs = ed.SelectWindow(list.ElementAt(i), list.ElementAt(i + 1));
-                    selInnerWall.AddRange(psroffs.Value.GetObjectIds());
+                    if (psroffs.Status == PromptStatus.OK) selInnerWall.AddRange(psroffs.Value.GetObjectIds());
                 }
             }
 

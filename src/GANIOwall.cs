@@ -66,8 +66,8 @@ namespace GANIO {
                     // so i + 1 is always in range. This can also pick up other lines inside the
                     // window, which is why the layer check below is repeated.
                     PromptSelectionResult prs = ed.SelectWindow(pts.ElementAt(i), pts.ElementAt(i + 1));
-                    // Value is null when the window selects nothing, so GetObjectIds would throw.
-                    lineID.AddRange(prs.Value.GetObjectIds());
+                    // Value is null when the window selects nothing.
+                    if (prs.Status == PromptStatus.OK) lineID.AddRange(prs.Value.GetObjectIds());
                 }
             }
             #endregion
@@ -85,14 +85,13 @@ namespace GANIO {
                     }
                 }
                 for (int i = 0; i < lineID.Count; i++) {
-                    // The window selection can return any entity type, and the Line cast below
-                    // assumes only lines remain after the layer filter.
+                    // The window selection can return any entity type; each one on a wall layer moves.
                     Entity r = (Entity)lineID[i].GetObject(OpenMode.ForWrite);
                     if (r.Layer != "GANIO_WALL" && r.Layer != "GANIO_INNERWALL" && r.Layer != "GANIO_OUTWALL" ) {
                         continue;
                     }
                     r.Layer = layerName;
-                    ((Line)r).LineWeight = LineWeight.LineWeight050;
+                    r.LineWeight = LineWeight.LineWeight050;
                 }
                 tran.Commit();
             }

@@ -119,7 +119,7 @@ namespace GANIO.Tests
         [InlineData("GANSelectLinesToOutWall", "GANIO_OUTWALL")]
         public void SelectLinesMovesWhatLiesInsideEachLinesWindow(string command, string layer)
         {
-            var doc = Plan.Open("LINE A 0,0 1000,1000", "LINE B 100,100 900,200", "LINE B 100,100 2000,200");
+            var doc = Plan.Open("LINE A 0,0 1000,1000", "LINE B 100,100 900,200", "LINE B 100,100 2000,200", "PLINE C 10,500 20,600");
 
             Plan.Run(command, "-1,-1 1001,1001");
 
