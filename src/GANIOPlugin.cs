@@ -11,9 +11,9 @@ namespace GANIO
     {
         void IExtensionApplication.Initialize()
         {
-            // Assumes a document is open; MdiActiveDocument is null otherwise.
+            // With no document open there is no command line to write to.
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            doc.Editor.WriteMessage("\n加载程序中...........\n");
+            doc?.Editor.WriteMessage("\n加载程序中...........\n");
 
             AddMenu();
         }
@@ -26,7 +26,7 @@ namespace GANIO
         public void AddMenu()
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            doc.Editor.WriteMessage("添加菜单栏成功！>>>>>>>>>>>>>>");
+            doc?.Editor.WriteMessage("添加菜单栏成功！>>>>>>>>>>>>>>");
 
             var acAppCom = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication as Autodesk.AutoCAD.Interop.AcadApplication;
 
