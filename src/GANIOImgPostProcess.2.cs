@@ -75,7 +75,7 @@ namespace GANIO
 
             // More dilation passes than erosion passes, so surviving red regions end up slightly
             // wider than before the erosion.
-            cleaned = cleaned.Dilate(kernel, iterations: 3);
+            using (Mat eroded = cleaned) cleaned = eroded.Dilate(kernel, iterations: 3);
 
             // 保存处理后的图像（本地可视化处理）
             string outputPath2 = Setting.process_image_root + Setting.proj_name + "_shearwall_bin.png";
@@ -90,6 +90,7 @@ namespace GANIO
                 dataStream1.Write(pngData1, 0, pngData1.Length);
             }
 
+            foreach (Mat m in new[] { blurred, hsv, mask1, mask2, mask, result, gray, binary, kernel, binary_WhiteBack }) m.Dispose();
             // Must run before GetImgShearWalls, which reads this mask.
             this.dilbin_img = cleaned;
         }

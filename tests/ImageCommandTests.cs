@@ -108,13 +108,17 @@ namespace GANIO.Tests
         public void ARedRunShorterThanTheMinimumIsNoShearWall()
         {
             Skip.IfNot(RuntimeInformation.ProcessArchitecture == Architecture.X64, "OpenCV's native runtime is served for x64 only");
-            var post = Mask(new Point(30, 50), new Point(33, 50), new Point(50, 50), new Point(70, 50));
+            var post = Mask(new Point(30, 50), new Point(33, 50), new Point(50, 50), new Point(70, 50),
+                new Point(80, 62), new Point(80, 65), new Point(80, 75), new Point(80, 90));
             post.plot_Wall_coords.Add(new ImgLine(0, 10, 50, 90, 50));
+            post.plot_Wall_coords.Add(new ImgLine(1, 80, 55, 80, 99));
 
             post.GetImgShearWalls();
 
             var wall = Assert.Single(post.Shearwall_xs);
             Assert.Equal(new[] { 50, 71 }, new[] { wall.x1, wall.x2 });
+            var down = Assert.Single(post.Shearwall_ys);
+            Assert.Equal(new[] { 75, 91 }, new[] { down.y1, down.y2 });
         }
 
         [SkippableFact]
