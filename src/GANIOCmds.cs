@@ -102,6 +102,7 @@ namespace GANIO
                     lst.Add(memberAxis);
                 }
             }
+            fileReader.Close();
 
             bool b = true;
             // Always true.
@@ -177,6 +178,7 @@ namespace GANIO
                 // 输出
                 string strImageName = strRoot + strFilePureName + ".png";
                 bitmap.Save(strImageName, ImageFormat.Png);
+                bitmap.Dispose(); font.Dispose(); textBrush.Dispose(); penWall.Dispose(); penDoor.Dispose(); penWindow.Dispose();
 
                 // 输出比例尺信息
                 string strPostProcessDataName = strPath + "Scalar.dat"; // 输出后处理文件
@@ -291,6 +293,7 @@ namespace GANIO
                     lst.Add(memberAxis);
                 }
             }
+            fileReader.Close();
 
             // 读取墙图像坐标
             StreamReader srWallScale = new StreamReader(postpath + "ScaleWalls.dat");
@@ -953,7 +956,7 @@ namespace GANIO
             }
             if (result.Status == PromptStatus.OK)
             {
-                Transaction acTrans = doc.TransactionManager.StartTransaction();
+                using Transaction acTrans = doc.TransactionManager.StartTransaction();
 
                 try
                 {
@@ -1003,7 +1006,7 @@ namespace GANIO
                     }
 
                     // 输出轴线
-                    StreamWriter fileWriter = new StreamWriter(filename);
+                    using StreamWriter fileWriter = new StreamWriter(filename);
                     string str;
                     int number;
                     // The leading "\n" adds an empty line before each header; the reader skips it.
