@@ -312,7 +312,7 @@ namespace GANIO
             srWallScale.Close();
 
             // 获取图像中剪力墙
-            postProcess.SeperateShearwall();
+            postProcess.SeparateShearwall();
 
             postProcess.GetImgShearWalls();
 

@@ -41,7 +41,7 @@ namespace GANIO
             Nodes_coords = new List<Point>();
             Nodes = new List<ImgNode>();
         }
-        public void SeperateShearwall() {
+        public void SeparateShearwall() {
             // 对原图进行双边滤波以平滑噪声
             Mat blurred = gan_shearwall_img.BilateralFilter(9, 75, 75);
             // 将图像转换到HSV颜色空间
@@ -119,13 +119,13 @@ namespace GANIO
                     byte point_value = bin_img.At<byte>(y1, i);
                     // Zero doubles as "no run open", so a run that starts at pixel 0 is not seen
                     // until a later white pixel.
-                    if (point_value == (byte)255 && _x1 == 0) {
+                    if (point_value == 255 && _x1 == 0) {
                         _x1 = i;
                     }
                     // A run closes on the first black pixel or on a white pixel at the line's end.
                     // The closing black pixel is included, so a run of white from 10 to 19 ends at
                     // 20 and has length 10.
-                    if ((point_value == (byte)0 && _x1 != 0) || (point_value == (byte)255 && i == end_x)) {
+                    if ((point_value == 0 && _x1 != 0) || (point_value == 255 && i == end_x)) {
                         _x2 = i;
 
                         // 判断连线长度（若小于阈值，则跳过不作为剪力墙）
@@ -156,8 +156,7 @@ namespace GANIO
                             Nodes_coords.Add(node1);
                             Nodes.Add(new ImgNode(node1_id, node1.X, node1.Y, archi_id));
                         } else {
-                            int temp_node1_id = Nodes_coords.IndexOf(node1);
-                            node1_id = temp_node1_id;
+                            node1_id = Nodes_coords.IndexOf(node1);
                         }
                         if (!Nodes_coords.Contains(node2)) {
                             // 添加新的node
@@ -165,8 +164,7 @@ namespace GANIO
                             Nodes_coords.Add(node2);
                             Nodes.Add(new ImgNode(node2_id, node2.X, node2.Y, archi_id));
                         } else {
-                            int temp_node2_id = Nodes_coords.IndexOf(node2);
-                            node2_id = temp_node2_id;
+                            node2_id = Nodes_coords.IndexOf(node2);
                         }
                         // 记录结果
                         ImgShearWall sw_tmp = new ImgShearWall(node1.X, node1.Y, node2.X, node2.Y, flag,
@@ -186,10 +184,10 @@ namespace GANIO
                 for (int i = start_y; i <= end_y; i++) {
                     // 遍历该x坐标
                     byte point_value = bin_img.At<byte>(i, x1);
-                    if (point_value == (byte)255 && _y1 == 0) {
+                    if (point_value == 255 && _y1 == 0) {
                         _y1 = i;
                     }
-                    if ((point_value == (byte)0 && _y1 != 0) || (point_value == (byte)255 && i == end_y)) {
+                    if ((point_value == 0 && _y1 != 0) || (point_value == 255 && i == end_y)) {
                         _y2 = i;
 
                         // 判断连线长度（若小于阈值，则跳过不作为剪力墙）
@@ -217,8 +215,7 @@ namespace GANIO
                             Nodes_coords.Add(node1);
                             Nodes.Add(new ImgNode(node1_id, node1.X, node1.Y, archi_id));
                         } else {
-                            int temp_node1_id = Nodes_coords.IndexOf(node1);
-                            node1_id = temp_node1_id;
+                            node1_id = Nodes_coords.IndexOf(node1);
                         }
                         if (!Nodes_coords.Contains(node2)) {
                             // 添加新的node
@@ -226,8 +223,7 @@ namespace GANIO
                             Nodes_coords.Add(node2);
                             Nodes.Add(new ImgNode(node2_id, node2.X, node2.Y, archi_id));
                         } else {
-                            int temp_node2_id = Nodes_coords.IndexOf(node2);
-                            node2_id = temp_node2_id;
+                            node2_id = Nodes_coords.IndexOf(node2);
                         }
 
                         // 记录结果
@@ -319,13 +315,12 @@ namespace GANIO
                 archi_id += 1;
                 int flag = inter_structure(item, this.dilbin_img, archi_id, temp_struct_archis);
 
-                // This is the same list object that is reused for every wall line; AddRange copies
-                // its items before the next call clears it.
-                var temp_result = temp_struct_archis;
+                // The same list is reused for every wall line; AddRange copies its items before
+                // the next call clears it.
                 if (flag == 0) {
-                    Shearwall_xs.AddRange(temp_result);
+                    Shearwall_xs.AddRange(temp_struct_archis);
                 } else if (flag == 1) {
-                    Shearwall_ys.AddRange(temp_result);
+                    Shearwall_ys.AddRange(temp_struct_archis);
                 }
 
             }
@@ -334,7 +329,7 @@ namespace GANIO
             wash_structure_topy();
         }
         /// <summary>
-        /// ImRead does not throw on a missing file; it returns an empty Mat, and SeperateShearwall
+        /// ImRead does not throw on a missing file; it returns an empty Mat, and SeparateShearwall
         /// then fails when it processes it.
         /// </summary>
         public void ReadImg(string archi_img_pathname, string gan_shearwall_img_pathname) {
