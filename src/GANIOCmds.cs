@@ -104,9 +104,6 @@ namespace GANIO
             }
             fileReader.Close();
 
-            bool b = true;
-            // Always true.
-            if (b)
             {
                 // Bounds cover walls, windows and doors only; beams and shear walls do not move
                 // the image centre.
@@ -143,33 +140,29 @@ namespace GANIO
                 int height = 512;
                 float penWidth = 7;
 
-                double dMaxWidth = width * 0.9;
-                double dMaxHeight = height * 0.9;
                 double halfWidth = width / 2;
                 double halfHeight = height / 2;
                 // Fixed scale of 0.015 pixels per drawing unit: 1000 units become 15 pixels, and
                 // the 1024 by 512 image covers about 68267 by 34133 units. Anything outside is
-                // clipped, not rescaled; dMaxWidth and dMaxHeight play no part.
+                // clipped, not rescaled.
                 double dRatio = 0.015;
                 // 生成图像
                 Bitmap bitmap = new Bitmap(width, height);
                 Graphics graphic = Graphics.FromImage(bitmap);
                 graphic.Clear(Color.White);
-                Font font = new Font(SystemFonts.DefaultFont.Name, 8);
-                SolidBrush textBrush = new SolidBrush(Color.Red);
                 Pen penWall = new Pen(Color.FromArgb(132, 132, 132), penWidth);
                 // Doors and windows use the same colour, so the image does not tell them apart.
                 Pen penDoor = new Pen(Color.FromArgb(0, 255, 0), penWidth);
                 Pen penWindow = new Pen(Color.FromArgb(0, 255, 0), penWidth);
                 List<MemberAxis> lstWallsAxis = new List<MemberAxis>();
-                List<MemberAxis> lstDoorsxis = new List<MemberAxis>();
+                List<MemberAxis> lstDoorsAxis = new List<MemberAxis>();
                 List<MemberAxis> lstWindowsAxis = new List<MemberAxis>();
 
 
                 // 墙
                 DrawAxisKernel(lstWall, lstWallsAxis, halfWidth, halfHeight, dRatio, ptCenter, graphic, penWall);
                 // 门
-                DrawAxisKernel(lstDoor, lstDoorsxis, halfWidth, halfHeight, dRatio, ptCenter, graphic, penDoor);
+                DrawAxisKernel(lstDoor, lstDoorsAxis, halfWidth, halfHeight, dRatio, ptCenter, graphic, penDoor);
                 // 窗
                 DrawAxisKernel(lstWindow, lstWindowsAxis, halfWidth, halfHeight, dRatio, ptCenter, graphic, penWindow);
 
@@ -178,7 +171,7 @@ namespace GANIO
                 // 输出
                 string strImageName = strRoot + strFilePureName + ".png";
                 bitmap.Save(strImageName, ImageFormat.Png);
-                bitmap.Dispose(); font.Dispose(); textBrush.Dispose(); penWall.Dispose(); penDoor.Dispose(); penWindow.Dispose();
+                bitmap.Dispose(); penWall.Dispose(); penDoor.Dispose(); penWindow.Dispose();
 
                 // 输出比例尺信息
                 string strPostProcessDataName = strPath + "Scalar.dat"; // 输出后处理文件
@@ -201,7 +194,7 @@ namespace GANIO
                 }
                 swWalls.Close();
                 StreamWriter swDoors = new StreamWriter(strPostProcessDataNameDoors);
-                foreach (MemberAxis axis in lstDoorsxis)
+                foreach (MemberAxis axis in lstDoorsAxis)
                 {
                     strVal = string.Format("{0:D},{1:E18},{2:E18},{3:E18},{4:E18}", axis.ID, axis.X1, axis.Y1, axis.X2, axis.Y2);
                     swDoors.WriteLine(strVal);
@@ -338,8 +331,8 @@ namespace GANIO
                 {
                     // A wall drawn as a single pixel column gives a zero denominator here, and the
                     // result is Infinity or NaN.
-                    double d1 = (double)(imgShearWall.x1 - imgLine.x1) / (double)(imgLine.x2 - imgLine.x1);
-                    double d2 = (double)(imgShearWall.x2 - imgLine.x1) / (double)(imgLine.x2 - imgLine.x1);
+                    double d1 = (double)(imgShearWall.x1 - imgLine.x1) / (imgLine.x2 - imgLine.x1);
+                    double d2 = (double)(imgShearWall.x2 - imgLine.x1) / (imgLine.x2 - imgLine.x1);
                     MemberAxis memberAxis = new MemberAxis();
                     memberAxis.X1 = wall.X1 + d1 * (wall.X2 - wall.X1);
                     memberAxis.Y1 = wall.Y1;
@@ -349,8 +342,8 @@ namespace GANIO
                 }
                 else if(imgShearWall.dir == 1)
                 {
-                    double d1 = (double)(imgShearWall.y1 - imgLine.y1) / (double)(imgLine.y2 - imgLine.y1);
-                    double d2 = (double)(imgShearWall.y2 - imgLine.y1) / (double)(imgLine.y2 - imgLine.y1);
+                    double d1 = (double)(imgShearWall.y1 - imgLine.y1) / (imgLine.y2 - imgLine.y1);
+                    double d2 = (double)(imgShearWall.y2 - imgLine.y1) / (imgLine.y2 - imgLine.y1);
                     MemberAxis memberAxis = new MemberAxis();
                     memberAxis.X1 = wall.X1;
                     memberAxis.Y1 = wall.Y1 + d1 * (wall.Y2 - wall.Y1);
