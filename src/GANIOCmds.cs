@@ -544,10 +544,6 @@ namespace GANIO
             }
             if (result.Status == PromptStatus.OK)
             {
-                double maxWallThick = data.MaxWallThick;
-                double minWallThick = data.MinWallThick;
-                double minWallLen = data.MinWallLen;
-
                 Database acCurDb = doc.Database;
 
                 ArrayList aryLayerWalls = new ArrayList();          // 墙轮廓线
@@ -632,7 +628,6 @@ namespace GANIO
 
                 // 枚举墙轴线 ===============================================
                 ObjectId[] objIds = result.Value.GetObjectIds();
-                IntPtr tempPointer = IntPtr.Zero;
 
                 ArrayList WallList = new ArrayList();
                 ArrayList lstWallCurves = new ArrayList();
@@ -653,13 +648,13 @@ namespace GANIO
                 acTrans.Dispose();
 
                 acTrans = acCurDb.TransactionManager.StartTransaction();
-                ArrayList DoorWindowList = new ArrayList();
-                this.GetDoorWindowAxisKernel(acCurDb, acTrans, objIds, data, aryLayerDoors, dicDoorNames, WallList, ShearWallList, DoorWindowList);
+                ArrayList DoorList = new ArrayList();
+                this.GetDoorWindowAxisKernel(acCurDb, acTrans, objIds, data, aryLayerDoors, dicDoorNames, WallList, ShearWallList, DoorList);
                 acTrans.Dispose();
 
                 acTrans = acCurDb.TransactionManager.StartTransaction();
-                ArrayList lstWindowAxiss = new ArrayList();
-                this.GetDoorWindowAxisKernel(acCurDb, acTrans, objIds, data, aryLayerWindows, dicWindowNames, WallList, ShearWallList, lstWindowAxiss);
+                ArrayList WindowList = new ArrayList();
+                this.GetDoorWindowAxisKernel(acCurDb, acTrans, objIds, data, aryLayerWindows, dicWindowNames, WallList, ShearWallList, WindowList);
                 acTrans.Dispose();
 
                 // 显示轴线
@@ -830,14 +825,14 @@ namespace GANIO
                         acBlkTblRec.AppendEntity(line);
                         acTrans.AddNewlyCreatedDBObject(line, true);
                     }
-                    foreach (DoorWindow axis in DoorWindowList)
+                    foreach (DoorWindow axis in DoorList)
                     {
                         Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line(axis.Axis.StartPoint, axis.Axis.EndPoint);
                         line.Layer = acLyrTblRec_door.Name;
                         acBlkTblRec.AppendEntity(line);
                         acTrans.AddNewlyCreatedDBObject(line, true);
                     }
-                    foreach (DoorWindow axis in lstWindowAxiss)
+                    foreach (DoorWindow axis in WindowList)
                     {
                         Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line(axis.Axis.StartPoint, axis.Axis.EndPoint);
                         line.Layer = acLyrTblRec_window.Name;
@@ -910,11 +905,11 @@ namespace GANIO
                     obj.StartLineAxis.Dispose();                    // 端头
                     obj.EndLineAxis.Dispose();                      // 端头
                 }
-                foreach (DoorWindow obj in DoorWindowList)
+                foreach (DoorWindow obj in DoorList)
                 {
                     obj.Axis.Dispose();                             // 轴线
                 }
-                foreach (DoorWindow obj in lstWindowAxiss)
+                foreach (DoorWindow obj in WindowList)
                 {
                     obj.Axis.Dispose();                             // 轴线
                 }
