@@ -1177,8 +1177,8 @@ namespace GANIO
             double gb_min_thick = data.MinWallThick;       // 墙宽度下限
             double gb_min_len = data.MinWallLen;
 
-            ArrayList lstWallsLines = new ArrayList();
-            ArrayList lstWallCurves = new ArrayList();
+            ArrayList paraWallValueList = new ArrayList();
+            ArrayList paraWallResultList = new ArrayList();
             ArrayList dels = new ArrayList();
             IntPtr tempPointer = IntPtr.Zero;
 
@@ -1272,7 +1272,6 @@ namespace GANIO
                 {
                     Autodesk.AutoCAD.DatabaseServices.Line Root = aryWallLines[0] as Autodesk.AutoCAD.DatabaseServices.Line;
                     Vector3d axis = Root.EndPoint - Root.StartPoint;
-                    double L = axis.Length;
                     Vector3d v0 = axis.GetNormal();
                     // The root is removed before the zero-length test, so a degenerate line is
                     // dropped and never reconsidered.
@@ -1284,7 +1283,7 @@ namespace GANIO
                     System.Collections.ArrayList lines = new ArrayList();
                     System.Collections.ArrayList values = new ArrayList();
                     paraWallLineList.Add(lines);
-                    lstWallsLines.Add(values);
+                    paraWallValueList.Add(values);
 
                     lines.Add(Root);
                     values.Add((double)0);
@@ -1383,13 +1382,12 @@ namespace GANIO
                 for (int i = 0; i < paraWallLineList.Count; i++)
                 {
                     System.Collections.ArrayList pLines = paraWallLineList[i] as System.Collections.ArrayList;
-                    System.Collections.ArrayList pVals = lstWallsLines[i] as System.Collections.ArrayList;
+                    System.Collections.ArrayList pVals = paraWallValueList[i] as System.Collections.ArrayList;
 
                     int j = 0;
                     while (j < pLines.Count)
                     {
                         Autodesk.AutoCAD.DatabaseServices.Line pLine = pLines[j] as Autodesk.AutoCAD.DatabaseServices.Line;
-                        double pVal = (double)pVals[j];
 
                         ArrayList iLines = new ArrayList();
                         ArrayList iVals = new ArrayList();
@@ -1495,7 +1493,7 @@ namespace GANIO
                         for (int i = 0; i < paraWallLineList.Count; i++)
                         {
                             System.Collections.ArrayList pLines = paraWallLineList[i] as System.Collections.ArrayList;
-                            System.Collections.ArrayList pVals = lstWallsLines[i] as System.Collections.ArrayList;
+                            System.Collections.ArrayList pVals = paraWallValueList[i] as System.Collections.ArrayList;
 
                             int j = 0;
                             while (j < pLines.Count)
@@ -1707,14 +1705,10 @@ namespace GANIO
                 for (int i = 0; i < paraWallLineList.Count; i++)
                 {
                     System.Collections.ArrayList pLines = paraWallLineList[i] as System.Collections.ArrayList;
-                    System.Collections.ArrayList pVals = lstWallsLines[i] as System.Collections.ArrayList;
 
                     System.Collections.ArrayList pParaResult = new ArrayList();
 
                     // 生成墙轴线
-                    int[] nVerify = new int[pLines.Count];
-                    for (int j = 0; j < nVerify.Length; j++)
-                        nVerify[j] = 0;
                     for (int j = 0; j < pLines.Count; j++)
                     {
                         Autodesk.AutoCAD.DatabaseServices.Line line1 = pLines[j] as Autodesk.AutoCAD.DatabaseServices.Line;
@@ -1722,7 +1716,6 @@ namespace GANIO
                         // Builds one wall per pair of parallel edge lines whose perpendicular gap
                         // lies in [MinWallThick, MaxWallThick]; the axis runs along the overlap of
                         // the two lines, halfway between them.
-                        long id1 = line1.Handle.Value;
                         Vector3d firstaxis = line1.EndPoint - line1.StartPoint;
                         double L1 = firstaxis.Length;
                         Vector3d unit1 = firstaxis.GetNormal();
@@ -1730,7 +1723,6 @@ namespace GANIO
                         for (int k = j + 1; k < pLines.Count; k++)
                         {
                             Autodesk.AutoCAD.DatabaseServices.Line line2 = pLines[k] as Autodesk.AutoCAD.DatabaseServices.Line;
-                            long id2 = line2.Handle.Value;
 
                             Vector3d axis = line2.StartPoint - line1.StartPoint;
                             Vector3d cross = unit1.CrossProduct(axis);
@@ -1747,21 +1739,19 @@ namespace GANIO
                             // Overlap of line2 projected onto line1, clipped to line1's own span
                             // [0, L1]. Example: L1 = 3000, line2 projecting to [500, 4000] gives
                             // an overlap of [500, 3000].
-                            double szMin = Math.Min(Math.Max(dStart, dEnd), L1);
-                            double sdMax = Math.Max(Math.Min(dStart, dEnd), 0);
-                            double exMax = Math.Max(Math.Max(dStart, dEnd), L1);
-                            double exMin = Math.Min(Math.Min(dStart, dEnd), 0);
+                            double dOverlapEnd = Math.Min(Math.Max(dStart, dEnd), L1);
+                            double dOverlapStart = Math.Max(Math.Min(dStart, dEnd), 0);
 
                             // 丢弃短轴线
-                            if (szMin - sdMax <= gb_min_len)
+                            if (dOverlapEnd - dOverlapStart <= gb_min_len)
                                 continue;
 
                             // The perpendicular part of the offset from line1 to line2; half of it
                             // puts the axis midway, and its direction becomes VecO, the side the
                             // outline is built towards.
                             Vector3d axis1 = (axis - dStart * unit1);
-                            Point3d ptStart = line1.StartPoint + sdMax * unit1 + axis1 * 0.5;
-                            Point3d ptEnd = line1.StartPoint + szMin * unit1 + axis1 * 0.5;
+                            Point3d ptStart = line1.StartPoint + dOverlapStart * unit1 + axis1 * 0.5;
+                            Point3d ptEnd = line1.StartPoint + dOverlapEnd * unit1 + axis1 * 0.5;
 
                             Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line(ptStart, ptEnd);
                             WallBeam wall = new WallBeam();
@@ -1769,9 +1759,6 @@ namespace GANIO
                             wall.LeftLineOrg = line1;
                             wall.RightLineOrg = line2;
                             wall.VecO = axis1.GetNormal();
-
-                            nVerify[j] = -1;
-                            nVerify[k] = 1;
 
                             wall.Thick = d;
                             // SN is the index at insertion time. Later removals from WallList do
@@ -1783,7 +1770,7 @@ namespace GANIO
                         }
                     }
                     if (pParaResult.Count > 0)
-                        lstWallCurves.Add(pParaResult);
+                        paraWallResultList.Add(pParaResult);
                 }
 
                 //4、验证墙体正确性
@@ -1791,12 +1778,12 @@ namespace GANIO
                 while (!bBreakVerify)
                 {
                     bBreakVerify = true;
-                    for (int m = 0; m < lstWallCurves.Count; m++)
+                    for (int m = 0; m < paraWallResultList.Count; m++)
                     {
-                        for (int n = m + 1; n < lstWallCurves.Count; n++)
+                        for (int n = m + 1; n < paraWallResultList.Count; n++)
                         {
-                            System.Collections.ArrayList ar1 = lstWallCurves[m] as System.Collections.ArrayList;
-                            System.Collections.ArrayList ar2 = lstWallCurves[n] as System.Collections.ArrayList;
+                            System.Collections.ArrayList ar1 = paraWallResultList[m] as System.Collections.ArrayList;
+                            System.Collections.ArrayList ar2 = paraWallResultList[n] as System.Collections.ArrayList;
 
                             for (int i = 0; i < ar1.Count; i++)
                             {
@@ -1944,9 +1931,9 @@ namespace GANIO
                 // one wall was extended in the pass before, so the loop stops once no extension
                 // happens.
                 Dictionary<int, int> dicNumVerify = new Dictionary<int, int>();
-                for (int m = 0; m < lstWallCurves.Count; m++)
+                for (int m = 0; m < paraWallResultList.Count; m++)
                 {
-                    System.Collections.ArrayList ar1 = lstWallCurves[m] as System.Collections.ArrayList;
+                    System.Collections.ArrayList ar1 = paraWallResultList[m] as System.Collections.ArrayList;
                     foreach (WallBeam wall_i in ar1)
                     {
                         dicNumVerify.Add(wall_i.SN, 0);
@@ -1957,12 +1944,12 @@ namespace GANIO
                 {
                     Dictionary<int, int> dicNumVerifyTemp = new Dictionary<int, int>();
                     bBreakVerify = true;
-                    for (int m = 0; m < lstWallCurves.Count; m++)
+                    for (int m = 0; m < paraWallResultList.Count; m++)
                     {
-                        for (int n = m + 1; n < lstWallCurves.Count; n++)
+                        for (int n = m + 1; n < paraWallResultList.Count; n++)
                         {
-                            System.Collections.ArrayList ar1 = lstWallCurves[m] as System.Collections.ArrayList;
-                            System.Collections.ArrayList ar2 = lstWallCurves[n] as System.Collections.ArrayList;
+                            System.Collections.ArrayList ar1 = paraWallResultList[m] as System.Collections.ArrayList;
+                            System.Collections.ArrayList ar2 = paraWallResultList[n] as System.Collections.ArrayList;
 
                             for (int i = 0; i < ar1.Count; i++)
                             {
