@@ -2420,11 +2420,11 @@ namespace GANIO
                             extent.AddExtents(ent1.Bounds.Value);
                         }
                     }
-                    double dPading = 10;
-                    Point3d ptMinMin = new Point3d(extent.MinPoint.X - dPading, extent.MaxPoint.Y + dPading, 0);
-                    Point3d ptMaxMin = new Point3d(extent.MaxPoint.X + dPading, extent.MaxPoint.Y + dPading, 0);
-                    Point3d ptMinMax = new Point3d(extent.MinPoint.X - dPading, extent.MinPoint.Y - dPading, 0);
-                    Point3d ptMaxMax = new Point3d(extent.MaxPoint.X + dPading, extent.MinPoint.Y - dPading, 0);
+                    double dPadding = 10;
+                    Point3d ptMinMin = new Point3d(extent.MinPoint.X - dPadding, extent.MaxPoint.Y + dPadding, 0);
+                    Point3d ptMaxMin = new Point3d(extent.MaxPoint.X + dPadding, extent.MaxPoint.Y + dPadding, 0);
+                    Point3d ptMinMax = new Point3d(extent.MinPoint.X - dPadding, extent.MinPoint.Y - dPadding, 0);
+                    Point3d ptMaxMax = new Point3d(extent.MaxPoint.X + dPadding, extent.MinPoint.Y - dPadding, 0);
                     Point3dCollection pt3dCol1 = new Point3dCollection();
                     pt3dCol1.Add(ptMinMax);
                     pt3dCol1.Add(ptMaxMax);
@@ -2444,7 +2444,7 @@ namespace GANIO
                     ArrayList interList = new ArrayList();
                     ArrayList leftList = new ArrayList();
                     ArrayList wallList = new ArrayList();
-                    ArrayList levftListsWall = new ArrayList();
+                    ArrayList interWallList = new ArrayList();
                     foreach (WallBeam wall in WallList)
                     {
                         Point3dCollection pt3dCol = new Point3dCollection();
@@ -2457,28 +2457,28 @@ namespace GANIO
                         if (wall.StartLineAxis.StartPoint.X <= ptMaxMin.X && wall.StartLineAxis.StartPoint.X >= ptMinMax.X && wall.StartLineAxis.StartPoint.Y <= ptMaxMin.Y && wall.StartLineAxis.StartPoint.Y >= ptMinMax.Y)
                         {
                             interList.Add(wall.Axis.StartPoint);
-                            levftListsWall.Add(wall);
+                            interWallList.Add(wall);
                         }
                         else
                         {
                             if (wall.StartLineAxis.EndPoint.X <= ptMaxMin.X && wall.StartLineAxis.EndPoint.X >= ptMinMax.X && wall.StartLineAxis.EndPoint.Y <= ptMaxMin.Y && wall.StartLineAxis.EndPoint.Y >= ptMinMax.Y)
                             {
                                 interList.Add(wall.Axis.StartPoint);
-                                levftListsWall.Add(wall);
+                                interWallList.Add(wall);
                             }
                         }
 
                         if (wall.EndLineAxis.StartPoint.X <= ptMaxMin.X && wall.EndLineAxis.StartPoint.X >= ptMinMax.X && wall.EndLineAxis.StartPoint.Y <= ptMaxMin.Y && wall.EndLineAxis.StartPoint.Y >= ptMinMax.Y)
                         {
                             interList.Add(wall.Axis.EndPoint);
-                            levftListsWall.Add(wall);
+                            interWallList.Add(wall);
                         }
                         else
                         {
                             if (wall.EndLineAxis.EndPoint.X <= ptMaxMin.X && wall.EndLineAxis.EndPoint.X >= ptMinMax.X && wall.EndLineAxis.EndPoint.Y <= ptMaxMin.Y && wall.EndLineAxis.EndPoint.Y >= ptMinMax.Y)
                             {
                                 interList.Add(wall.Axis.EndPoint);
-                                levftListsWall.Add(wall);
+                                interWallList.Add(wall);
                             }
                         }
 
@@ -2522,28 +2522,28 @@ namespace GANIO
                         if (wall.StartLineAxis.StartPoint.X <= ptMaxMin.X && wall.StartLineAxis.StartPoint.X >= ptMinMax.X && wall.StartLineAxis.StartPoint.Y <= ptMaxMin.Y && wall.StartLineAxis.StartPoint.Y >= ptMinMax.Y)
                         {
                             interList.Add(wall.Axis.StartPoint);
-                            levftListsWall.Add(wall);
+                            interWallList.Add(wall);
                         }
                         else
                         {
                             if (wall.StartLineAxis.EndPoint.X <= ptMaxMin.X && wall.StartLineAxis.EndPoint.X >= ptMinMax.X && wall.StartLineAxis.EndPoint.Y <= ptMaxMin.Y && wall.StartLineAxis.EndPoint.Y >= ptMinMax.Y)
                             {
                                 interList.Add(wall.Axis.StartPoint);
-                                levftListsWall.Add(wall);
+                                interWallList.Add(wall);
                             }
                         }
 
                         if (wall.EndLineAxis.StartPoint.X <= ptMaxMin.X && wall.EndLineAxis.StartPoint.X >= ptMinMax.X && wall.EndLineAxis.StartPoint.Y <= ptMaxMin.Y && wall.EndLineAxis.StartPoint.Y >= ptMinMax.Y)
                         {
                             interList.Add(wall.Axis.EndPoint);
-                            levftListsWall.Add(wall);
+                            interWallList.Add(wall);
                         }
                         else
                         {
                             if (wall.EndLineAxis.EndPoint.X <= ptMaxMin.X && wall.EndLineAxis.EndPoint.X >= ptMinMax.X && wall.EndLineAxis.EndPoint.Y <= ptMaxMin.Y && wall.EndLineAxis.EndPoint.Y >= ptMinMax.Y)
                             {
                                 interList.Add(wall.Axis.EndPoint);
-                                levftListsWall.Add(wall);
+                                interWallList.Add(wall);
                             }
                         }
 
@@ -2585,7 +2585,6 @@ namespace GANIO
                     {
                         if (gb_bDoorWindowZonggui)
                         {
-                            WallBeam ownWall = levftListsWall[0] as WallBeam;
                             Point3d pt3d = (Point3d)interList[0];
                             if (Long >= Short)
                             {
@@ -2664,8 +2663,8 @@ namespace GANIO
                         {
                             for (int i = 0; i < interList.Count; i++)
                             {
-                                WallBeam levftwall = levftListsWall[i] as WallBeam;
-                                Vector3d firstaxis = levftwall.Axis.EndPoint - levftwall.Axis.StartPoint;
+                                WallBeam interWall = interWallList[i] as WallBeam;
+                                Vector3d firstaxis = interWall.Axis.EndPoint - interWall.Axis.StartPoint;
                                 firstaxis = firstaxis.GetNormal();
                                 //可能之墙平行
                                 if (gb_bDoorWindowZonggui && (Math.Abs(firstaxis.DotProduct(shortAxis)) < 0.05)) //平行
@@ -2673,14 +2672,14 @@ namespace GANIO
                                     // 长墙
                                     if (Long >= Short)
                                     {
-                                        a = new Point3d(extent.MinPoint.X, levftwall.Axis.StartPoint.Y, 0);
-                                        b = new Point3d(extent.MaxPoint.X, levftwall.Axis.StartPoint.Y, 0);
+                                        a = new Point3d(extent.MinPoint.X, interWall.Axis.StartPoint.Y, 0);
+                                        b = new Point3d(extent.MaxPoint.X, interWall.Axis.StartPoint.Y, 0);
                                         w = Long;
                                     }
                                     else
                                     {
-                                        a = new Point3d(levftwall.Axis.StartPoint.X, extent.MinPoint.Y, 0);
-                                        b = new Point3d(levftwall.Axis.StartPoint.X, extent.MaxPoint.Y, 0);
+                                        a = new Point3d(interWall.Axis.StartPoint.X, extent.MinPoint.Y, 0);
+                                        b = new Point3d(interWall.Axis.StartPoint.X, extent.MaxPoint.Y, 0);
                                         w = Short;
                                     }
                                 }
@@ -2702,8 +2701,6 @@ namespace GANIO
                         {
                             if (gb_bDoorWindowZonggui)
                             {
-                                WallBeam ownWall = wallList[0] as WallBeam;
-                                Point3d pt3d = (Point3d)leftList[0];
                                 if (Long >= Short)
                                 {
                                     Point3d a1 = new Point3d(extent.MinPoint.X, (extent.MaxPoint.Y + extent.MinPoint.Y) * 0.5, 0);
@@ -2798,7 +2795,6 @@ namespace GANIO
                         {
                             if (gb_bDoorWindowZonggui)
                             {
-                                WallBeam ownWall = wallList[0] as WallBeam;
                                 Point3d pt3d = (Point3d)leftList[0];
                                 if (Long >= Short)
                                 {
