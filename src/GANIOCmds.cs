@@ -1113,7 +1113,7 @@ namespace GANIO
                     Autodesk.AutoCAD.DatabaseServices.Line orgLine2 = lsLine[1];
                     // The crossing of the two infinite lines is used. Parallel lines give a zero
                     // denominator.
-                    Autodesk.AutoCAD.Geometry.Point3d ptInt = GetIntersection1(orgLine1.StartPoint, orgLine1.EndPoint, orgLine2.StartPoint, orgLine2.EndPoint);
+                    Autodesk.AutoCAD.Geometry.Point3d ptInt = GetIntersection(orgLine1.StartPoint, orgLine1.EndPoint, orgLine2.StartPoint, orgLine2.EndPoint);
 
                     bool b1 = GetPointIsInLine(ptInt, orgLine1.StartPoint, orgLine1.EndPoint, 1.0);
                     bool b2 = GetPointIsInLine(ptInt, orgLine2.StartPoint, orgLine2.EndPoint, 1.0);
@@ -2840,7 +2840,7 @@ namespace GANIO
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             PromptSelectionResult selResult = ed.GetSelection();
-            List<ObjectId> selInnerWall = new List<ObjectId>();
+            List<ObjectId> selInWindows = new List<ObjectId>();
 
             if (selResult.Status == PromptStatus.OK)
             {
@@ -2867,7 +2867,7 @@ namespace GANIO
                     // Each selected line's end points are used as a window corner pair, and the
                     // entities fully inside it are collected.
                     PromptSelectionResult psroffs = ed.SelectWindow(list.ElementAt(i), list.ElementAt(i + 1));
-                    if (psroffs.Status == PromptStatus.OK) selInnerWall.AddRange(psroffs.Value.GetObjectIds());
+                    if (psroffs.Status == PromptStatus.OK) selInWindows.AddRange(psroffs.Value.GetObjectIds());
                 }
             }
 
@@ -2887,10 +2887,10 @@ namespace GANIO
                     }
                 }
                 // 修改框选图素的图层
-                for (int i = 0; i < selInnerWall.Count; i++)
+                for (int i = 0; i < selInWindows.Count; i++)
                 {
-                    Autodesk.AutoCAD.DatabaseServices.Entity ent = (Autodesk.AutoCAD.DatabaseServices.Entity)selInnerWall[i].GetObject(OpenMode.ForWrite);
-                    ent.Layer = "GANIO_OUTWALL";
+                    Autodesk.AutoCAD.DatabaseServices.Entity ent = (Autodesk.AutoCAD.DatabaseServices.Entity)selInWindows[i].GetObject(OpenMode.ForWrite);
+                    ent.Layer = wallStr;
                 }
                 acTrans.Commit();
             }      
@@ -2905,7 +2905,7 @@ namespace GANIO
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             PromptSelectionResult selResult = ed.GetSelection();
-            List<ObjectId> selInnerWall = new List<ObjectId>();
+            List<ObjectId> selInWindows = new List<ObjectId>();
 
             if (selResult.Status == PromptStatus.OK)
             {
@@ -2930,7 +2930,7 @@ namespace GANIO
                 for (int i = 0; i < list.Count; i += 2)
                 {
                     PromptSelectionResult psroffs = ed.SelectWindow(list.ElementAt(i), list.ElementAt(i + 1));
-                    if (psroffs.Status == PromptStatus.OK) selInnerWall.AddRange(psroffs.Value.GetObjectIds());
+                    if (psroffs.Status == PromptStatus.OK) selInWindows.AddRange(psroffs.Value.GetObjectIds());
                 }
             }
 
@@ -2950,10 +2950,10 @@ namespace GANIO
                     }
                 }
                 // 修改框选图素的图层
-                for (int i = 0; i < selInnerWall.Count; i++)
+                for (int i = 0; i < selInWindows.Count; i++)
                 {
-                    Autodesk.AutoCAD.DatabaseServices.Entity ent = (Autodesk.AutoCAD.DatabaseServices.Entity)selInnerWall[i].GetObject(OpenMode.ForWrite);
-                    ent.Layer = "GANIO_WALL";
+                    Autodesk.AutoCAD.DatabaseServices.Entity ent = (Autodesk.AutoCAD.DatabaseServices.Entity)selInWindows[i].GetObject(OpenMode.ForWrite);
+                    ent.Layer = wallStr;
                 }
                 acTrans.Commit();
             }
@@ -2971,7 +2971,7 @@ namespace GANIO
         }
 
         // 获取交点
-        private Point3d GetIntersection1(Point3d a, Point3d b, Point3d c, Point3d d)
+        private Point3d GetIntersection(Point3d a, Point3d b, Point3d c, Point3d d)
         {
             // Intersection of the infinite lines through a–b and c–d from Cramer's rule; parallel
             // lines give a zero denominator.
@@ -2981,7 +2981,7 @@ namespace GANIO
         }
 
         // 判断两条线段是否相交
-        private bool GetIntersection1(Autodesk.AutoCAD.DatabaseServices.Line line1, Autodesk.AutoCAD.DatabaseServices.Line line2)
+        private bool GetIntersection(Autodesk.AutoCAD.DatabaseServices.Line line1, Autodesk.AutoCAD.DatabaseServices.Line line2)
         {
             Point3d a = line1.StartPoint;
             Point3d b = line1.EndPoint;
