@@ -29,24 +29,24 @@ namespace GANIO {
         }
         /// <summary>
         /// Moves the selected lines that sit on one of the three GANIO wall layers onto layerName,
-        /// creating that layer with ACI colour num if it is missing.
+        /// creating that layer in the ACI colour colorIndex if it is missing.
         /// </summary>
-        private void ChangeWall(string layerName,int num) {
+        private void ChangeWall(string layerName,int colorIndex) {
             #region 选择构件层
-            Database dm = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-            TypedValue[] tyepe = new TypedValue[] { new TypedValue((int)DxfCode.Start, "LINE") };
-            SelectionFilter filter = new SelectionFilter(tyepe);
-            PromptSelectionResult PromptSelctionResult = ed.GetSelection(filter);
+            TypedValue[] typedValues = new TypedValue[] { new TypedValue((int)DxfCode.Start, "LINE") };
+            SelectionFilter filter = new SelectionFilter(typedValues);
+            PromptSelectionResult selResult = ed.GetSelection(filter);
             List<ObjectId> lineID = new List<ObjectId>();
-            if (PromptSelctionResult.Status == PromptStatus.OK) {
-                SelectionSet selectionSet_start = PromptSelctionResult.Value;
+            if (selResult.Status == PromptStatus.OK) {
+                SelectionSet selectionSet = selResult.Value;
                 List<Point3d> pts = new List<Point3d>();
-                ObjectId[] _selectEnts_start = selectionSet_start.GetObjectIds();
+                ObjectId[] selectEnts = selectionSet.GetObjectIds();
                 //获取选择集里面的所有对象
-                using (Transaction tran = dm.TransactionManager.StartTransaction()) {
-                    for (int i = 0; i < _selectEnts_start.Length; i++) {
-                        Entity entity = (Entity)_selectEnts_start[i].GetObject(OpenMode.ForRead);
+                using (Transaction tran = db.TransactionManager.StartTransaction()) {
+                    for (int i = 0; i < selectEnts.Length; i++) {
+                        Entity entity = (Entity)selectEnts[i].GetObject(OpenMode.ForRead);
                         // Lines on other layers are skipped, so their endpoints never start a
                         // window selection.
                         if (entity.Layer != "GANIO_WALL" && entity.Layer != "GANIO_INNERWALL" && entity.Layer != "GANIO_OUTWALL") {
@@ -71,13 +71,13 @@ namespace GANIO {
                 }
             }
             #endregion
-            using (Transaction tran = dm.TransactionManager.StartTransaction()) {
-                LayerTable lt = (LayerTable)tran.GetObject(dm.LayerTableId, OpenMode.ForRead);
+            using (Transaction tran = db.TransactionManager.StartTransaction()) {
+                LayerTable lt = (LayerTable)tran.GetObject(db.LayerTableId, OpenMode.ForRead);
                 // Adding a layer needs the table opened for write and the new record registered
                 // with the transaction.
                 if (!lt.Has(layerName)) {
                     using (LayerTableRecord ltr = new LayerTableRecord()) {
-                        ltr.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, (short)num); //设置颜色
+                        ltr.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, (short)colorIndex); //设置颜色
                         ltr.Name = layerName; //设置新图层名
                         lt.UpgradeOpen();  //只能以读的方式打开,所以必须切换一下
                         lt.Add(ltr);  //添加图层
