@@ -92,19 +92,11 @@ namespace GANIO
             if (psr.Status == PromptStatus.OK)
             {
                 SelectionSet ss = psr.Value;
-                List<Point3d> pt = new List<Point3d>();
                 ObjectId[] Ids = ss.GetObjectIds();
                 using (Transaction tran = db.TransactionManager.StartTransaction())
                 {
-                    List<string> LayerName1 = new List<string>();
-                    List<string> LayerName2 = new List<string>();
-                    List<string> LayerName3 = new List<string>();
-                    List<string> LayerName4 = new List<string>();
-                    List<string> LayerName5 = new List<string>();
-                    // data2 refers to the same object as data. Each assignment below raises
-                    // PropertyChanged, and that is what refreshes the bound text box while the
-                    // dialog is open.
-                    GANIOFormSettingData data2 = data;
+                    // Each assignment below raises PropertyChanged, and that is what refreshes the
+                    // bound text box while the dialog is open.
                     for (int i = 0; i < Ids.Length; i++)
                     {                        
                         // The object is opened only to read its Layer, so the transaction makes no
@@ -118,7 +110,7 @@ namespace GANIO
                             // Layers already found in the semicolon-joined list are not added
                             // again. This keeps repeated picks on the same layer from producing
                             // duplicate entries.
-                            if (LayerName1 != null && (!data2.WallEdgeLayerName.Split(';').Contains(LayerName)))
+                            if (!data.WallEdgeLayerName.Split(';').Contains(LayerName))
                             {
                                 name = LayerName;
                             }
@@ -126,100 +118,78 @@ namespace GANIO
                             // than kept, so the list holds only layers taken from the drawing.
                             // After that, every new layer is appended with ";" as the separator
                             // described on the form.
-                            if (data2.WallEdgeLayerName != "WALL" && name != null)
+                            if (data.WallEdgeLayerName != "WALL" && name != null)
                             {
-                                data2.WallEdgeLayerName = data2.WallEdgeLayerName + ";" + name;
+                                data.WallEdgeLayerName = data.WallEdgeLayerName + ";" + name;
                             }
-                            else if(data2.WallEdgeLayerName == "WALL" && name != null)
+                            else if(data.WallEdgeLayerName == "WALL" && name != null)
                             {
-                                data2.WallEdgeLayerName = name;
-                            }
-                            else
-                            {
-                                // Reassigning the current value is a no-op, because the setter
-                                // raises no event when the value is unchanged.
-                                data2.WallEdgeLayerName = data.WallEdgeLayerName;
+                                data.WallEdgeLayerName = name;
                             }
 
                         }
                         else if(num == 2)
                         {
                             string name = null;
-                            if (LayerName2 != null && (!data2.ShearWallEdgeLayerName.Split(';').Contains(LayerName)))
+                            if (!data.ShearWallEdgeLayerName.Split(';').Contains(LayerName))
                             {
                                 name = LayerName;
                             }
-                            if (data2.ShearWallEdgeLayerName != "SHEARWALL" && name != null)
+                            if (data.ShearWallEdgeLayerName != "SHEARWALL" && name != null)
                             {
-                                data2.ShearWallEdgeLayerName = data2.ShearWallEdgeLayerName + ";" + name;
+                                data.ShearWallEdgeLayerName = data.ShearWallEdgeLayerName + ";" + name;
                             }
-                            else if (data2.ShearWallEdgeLayerName == "SHEARWALL" && name != null)
+                            else if (data.ShearWallEdgeLayerName == "SHEARWALL" && name != null)
                             {
-                                data2.ShearWallEdgeLayerName = name;
-                            }
-                            else
-                            {
-                                data2.ShearWallEdgeLayerName = data.ShearWallEdgeLayerName;
+                                data.ShearWallEdgeLayerName = name;
                             }
                         }
                         else if(num == 3)
                         {
                             string name = null;
-                            if (LayerName3 != null && (!data2.BeamEdgeLayerName.Split(';').Contains(LayerName)))
+                            if (!data.BeamEdgeLayerName.Split(';').Contains(LayerName))
                             {
                                 name = LayerName;
                             }
-                            if (data2.BeamEdgeLayerName != "BEAM" && name != null)
+                            if (data.BeamEdgeLayerName != "BEAM" && name != null)
                             {
-                                data2.BeamEdgeLayerName = data2.BeamEdgeLayerName + ";" + name;
+                                data.BeamEdgeLayerName = data.BeamEdgeLayerName + ";" + name;
                             }
-                            else if (data2.BeamEdgeLayerName == "BEAM" && name != null)
+                            else if (data.BeamEdgeLayerName == "BEAM" && name != null)
                             {
-                                data2.BeamEdgeLayerName = name;
-                            }
-                            else
-                            {
-                                data2.BeamEdgeLayerName = data.BeamEdgeLayerName;
+                                data.BeamEdgeLayerName = name;
                             }
                         }
                         else if (num == 4)
                         {
                             string name = null;
-                            if (LayerName4 != null && (!data2.DoorLayerName.Split(';').Contains(LayerName)))
+                            if (!data.DoorLayerName.Split(';').Contains(LayerName))
                             {
                                 name = LayerName;
                             }
-                            if (data2.DoorLayerName != "DOOR" && name != null)
+                            if (data.DoorLayerName != "DOOR" && name != null)
                             {
-                                data2.DoorLayerName = data2.DoorLayerName + ";" + name;
+                                data.DoorLayerName = data.DoorLayerName + ";" + name;
                             }
-                            else if (data2.DoorLayerName == "DOOR" && name != null)
+                            else if (data.DoorLayerName == "DOOR" && name != null)
                             {
-                                data2.DoorLayerName = name;
-                            }
-                            else
-                            {
-                                data2.DoorLayerName = data.DoorLayerName;
+                                data.DoorLayerName = name;
                             }
                         }
                         else if(num == 5)
                         {
                             string name = null;
-                            if (LayerName5 != null && (!data2.WindowLayerName.Split(';').Contains(LayerName)))
+                            if (!data.WindowLayerName.Split(';').Contains(LayerName))
                             {
                                 name = LayerName;
                             }
-                            if (data2.WindowLayerName != "WINDOW" && name != null)
+                            if (data.WindowLayerName != "WINDOW" && name != null)
                             {
-                                data2.WindowLayerName = data2.WindowLayerName + ";" + name;
+                                data.WindowLayerName = data.WindowLayerName + ";" + name;
                             }
-                            else if (data2.WindowLayerName == "WINDOW" && name != null)
+                            else if (data.WindowLayerName == "WINDOW" && name != null)
                             {
-                                data2.WindowLayerName = name;
-                            }
-                            else
-                            {
-                                data2.WindowLayerName = data.WindowLayerName;
+                                data.WindowLayerName = name;
                             }
                         }
                     }
