@@ -53,7 +53,7 @@ namespace GANIO
             foreach (Autodesk.AutoCAD.Interop.AcadPopupMenu pmbItem in acAppCom.MenuBar)
             {
                 // Compares COM object references, not menu names.
-                if ((object)pmbItem == (object)pmenu)
+                if (pmbItem == pmenu)
                 {
                     bInMenuBar = true;
                     break;
