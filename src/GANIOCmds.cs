@@ -1960,33 +1960,6 @@ namespace GANIO
                                     WallBeam wall_j = ar2[j] as WallBeam;
                                     if (!dicNumVerify.ContainsKey(wall_i.SN) && !dicNumVerify.ContainsKey(wall_j.SN)) continue;
 
-                                    Vector3d w1_v = wall_i.Axis.Normal;
-                                    Vector3d w2_v = wall_j.Axis.Normal;
-
-                                    Vector3d v = wall_j.Axis.StartPoint - wall_i.Axis.StartPoint;
-                                    Vector3d v1 = w1_v.CrossProduct(v);
-                                    double d1 = v1.Length;
-                                    if (v1.Z >= 0)
-                                        d1 = -1 * d1;
-
-                                    v = wall_j.Axis.EndPoint - wall_i.Axis.StartPoint;
-                                    v1 = w1_v.CrossProduct(v);
-                                    double d2 = v1.Length;
-                                    if (v1.Z >= 0)
-                                        d2 = -1 * d2;
-
-                                    v = wall_i.Axis.StartPoint - wall_j.Axis.StartPoint;
-                                    v1 = w2_v.CrossProduct(v);
-                                    double d3 = v1.Length;
-                                    if (v1.Z >= 0)
-                                        d3 = -1 * d3;
-
-                                    v = wall_i.Axis.EndPoint - wall_j.Axis.StartPoint;
-                                    v1 = w2_v.CrossProduct(v);
-                                    double d4 = v1.Length;
-                                    if (v1.Z >= 0)
-                                        d4 = -1 * d4;
-
                                     // Two walls are treated as meeting when any pair of their
                                     // original edge lines touches, or when both would reach a
                                     // common point within 1 of an end of each.

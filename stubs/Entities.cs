@@ -104,7 +104,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d StartPoint { get; set; }
         public Point3d EndPoint { get; set; }
         public double Length => StartPoint.DistanceTo(EndPoint);
-        public Vector3d Normal => new Vector3d(0, 0, 1);
 
         internal override string DxfName => "LINE";
         internal override IEnumerable<Point3d> Points => new[] { StartPoint, EndPoint };
